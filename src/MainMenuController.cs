@@ -137,6 +137,9 @@ public class MainMenuController : MonoBehaviour
                 levelButtons.Add(currentButton);
 			}
         }
+        levelCarousel.carouselItems = levelGroups;
+        levelCarousel.Init();
+
         // This takes a fixed 2000 off the total width accumulated above.
         levelScrollContent.GetComponent<RectTransform>().sizeDelta -= new Vector2(2000, 0);
 
