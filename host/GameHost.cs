@@ -199,7 +199,7 @@ public class GameHost {
 
 	// ---------- the screen ----------
 	static bool Visible (Text text) {
-		if (!text.isActiveAndEnabled || string.IsNullOrEmpty (text.text) || Math.Abs (text.transform.position.x) >= Screen.width) return false;
+		if (!text.isActiveAndEnabled || string.IsNullOrEmpty (text.text) || Math.Abs (text.transform.position.x) > Screen.width / 2) return false;
 		for (Transform t = text.transform; t != null; t = t.parent) {
 			CanvasGroup g = t.gameObject.GetComponent<CanvasGroup> ();
 			if (g != null && g.alpha < 0.01f) return false;

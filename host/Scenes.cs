@@ -299,6 +299,9 @@ public static class Scenes {
 		Button ("PauseButton", hud.transform, "Pause", game.TogglePause);
 		Button ("HomeButton", hud.transform, "Home", game.HomeButton_OnTap);
 		Button ("DemolishButton", hud.transform, "Demolish", field.DemolishLevel);
+		Button restart = Button ("RestartButton", hud.transform, "Restart", null);
+		LoadScene loader = Add<LoadScene> (restart.gameObject);
+		restart.onClick.AddListener (() => loader.Load ("GameScene"));
 		Button ("FlipButton", hud.transform, "Flip", flipper.ToggleFlip);
 		SoundButtons (hud.transform);
 		game.scrappedCountLabel = Label ("ScrappedCount", hud.transform, "");

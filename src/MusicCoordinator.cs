@@ -411,10 +411,11 @@ public class MusicCoordinator: MonoBehaviour
         // null otherwise and this line throws.
         musicButtonImage = GameObject.Find("MusicButtonImage").GetComponent<Image>();
 
-        // A saved mute is restored by replaying one button press, so the outcome depends on
-        // currentButtonState and the playlist count at this point.
-        if (PlayerPrefs.GetInt("MusicMuted") == 1)
+        // A saved mute is restored by replaying the button press that mutes.
+        if (PlayerPrefs.GetInt("MusicMuted") == 1) {
+            currentButtonState = playlists.Count;
             MusicButton_OnClick();
+        }
     }
 
 	/// <summary>
@@ -427,8 +428,10 @@ public class MusicCoordinator: MonoBehaviour
 		CheckInstance();
         instance.musicButtonImage = GameObject.Find("MusicButtonImage").GetComponent<Image>();
 
-        if (PlayerPrefs.GetInt("MusicMuted") == 1)
+        if (PlayerPrefs.GetInt("MusicMuted") == 1) {
+            instance.currentButtonState = instance.playlists.Count;
             instance.MusicButton_OnClick();
+        }
     }
 
     //UI elements

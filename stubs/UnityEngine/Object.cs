@@ -203,7 +203,12 @@ namespace UnityEngine {
 	}
 
 	public class RectTransform : Transform {
-		[SerializeField] public Vector2 anchorMin, anchorMax, offsetMin, offsetMax, sizeDelta, anchoredPosition;
+		[SerializeField] public Vector2 anchorMin, anchorMax, offsetMin, offsetMax, sizeDelta;
+		/// <summary>The position from the anchors, which sit at the parent's centre: the local x and y.</summary>
+		public Vector2 anchoredPosition {
+			get { return localPosition; }
+			set { localPosition = new Vector3 (value.x, value.y, localPosition.z); }
+		}
 		public Rect rect { get { return new Rect (0, 0, sizeDelta.x, sizeDelta.y); } }
 	}
 
