@@ -235,11 +235,7 @@ public static class Scenes {
 		Button button = Add<Button> (go);
 		LevelButton level = Add<LevelButton> (go);
 		button.onClick.AddListener (level.Button_OnTap);
-		GameObject blueprint = UI ("Blueprint", go.transform);
-		level.blueprintController = Add<BlueprintController> (blueprint);
-		level.blueprintController.blueprintParent = (RectTransform)blueprint.transform;
-		level.blueprintController.planSquare_Filled = PlanSquare ("PlanSquareFilled");
-		level.blueprintController.planSquare_Empty = PlanSquare ("PlanSquareEmpty");
+		level.blueprintController = Blueprint (go.transform);
 		level.blueprintController.reduceRectangleSeams = true;
 		level.levelNameLabel = Label ("LevelName", go.transform, "");
 		level.lockedState = Label ("Locked", go.transform, "locked").gameObject;
@@ -247,6 +243,15 @@ public static class Scenes {
 		level.clearedToggle = Label ("Cleared", go.transform, "cleared").gameObject;
 		level.textObjects = new[] { level.levelNameLabel.gameObject };
 		return go;
+	}
+
+	static BlueprintController Blueprint (Transform parent) {
+		GameObject go = UI ("Blueprint", parent);
+		BlueprintController blueprint = Add<BlueprintController> (go);
+		blueprint.blueprintParent = (RectTransform)go.transform;
+		blueprint.planSquare_Filled = PlanSquare ("PlanSquareFilled");
+		blueprint.planSquare_Empty = PlanSquare ("PlanSquareEmpty");
+		return blueprint;
 	}
 
 	static GameObject PlanSquare (string name) {
@@ -290,11 +295,7 @@ public static class Scenes {
 		GameController game = Add<GameController> (Obj ("GameController"));
 		GameObject hud = UI ("HUD", ui);
 		field.levelNameDisplay = Label ("LevelName", hud.transform, "");
-		GameObject blueprint = UI ("Blueprint", hud.transform);
-		field.blueprintController = Add<BlueprintController> (blueprint);
-		field.blueprintController.blueprintParent = (RectTransform)blueprint.transform;
-		field.blueprintController.planSquare_Filled = PlanSquare ("PlanSquareFilled");
-		field.blueprintController.planSquare_Empty = PlanSquare ("PlanSquareEmpty");
+		field.blueprintController = Blueprint (hud.transform);
 		field.blueprintController.showEmpty = true;
 		Button ("PauseButton", hud.transform, "Pause", game.TogglePause);
 		Button ("HomeButton", hud.transform, "Home", game.HomeButton_OnTap);

@@ -93,9 +93,11 @@ public class JobTests {
 		using Play p = new Play ();
 		p.Start ();
 		p.host.Tap ("Play");
+		Play.Get<MainMenuController> ().levelScrollRect.horizontalNormalizedPosition = 0.5f;
+		p.host.Frame ();
 		p.host.Tap ("The Post");
 		Assert.True (Play.Get<MainMenuController> ().faderTween.enabled);
-		Assert.Equal (0f, PlayerPrefs.GetFloat ("LevelScrollPos", -1f));
+		Assert.Equal (0.5f, PlayerPrefs.GetFloat ("LevelScrollPos", -1f));
 		Assert.True (MainMenuController.launchMenuToLevelSelect);
 		p.host.Wait (1f);
 		Assert.Equal ("GameScene", Engine.activeScene);
