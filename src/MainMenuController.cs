@@ -163,6 +163,7 @@ public class MainMenuController : MonoBehaviour
 
         // Called after the level buttons are spawned, so the new buttons get click sounds too.
         AudioManager.instance.SetupButtonClickSounds();
+        MusicCoordinator.SetupOnNewScene();
     }
 
     public void BackFromSelect_OnTap() {

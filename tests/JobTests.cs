@@ -364,6 +364,11 @@ public class JobTests {
 		Assert.True (MusicCoordinator.IsMuted ());
 		again.Level (0);
 		Assert.True (MusicCoordinator.IsMuted ());
+		again.host.Tap ("Home");
+		again.host.Wait (1.5f);
+		again.host.Tap ("Music");
+		Assert.False (MusicCoordinator.IsMuted ());
+		Assert.Equal ("MusicOff", Play.Find ("MusicButtonImage").GetComponent<Image> ().sprite.name);
 	}
 
 	[Fact]
