@@ -11,7 +11,7 @@ public class CanvasHelper : MonoBehaviour {
 	private Vector2 lastSize;
 
 	public static Vector2 GetMainGameViewSize () {
-		return new Vector2 (Screen.width, Screen.height);
+		return DragDetector.GetMainGameViewSize ();
 	}
 
 	private void Start () {

@@ -408,8 +408,7 @@ public class JobTests {
 		using Play p = new Play ();
 		p.Start ().Level (0);
 		p.host.Menu ("CubeGenerator", "Generate New Cube");
-		Cube[] cubes = Play.All<Cube> ();
-		Assert.Equal (54, cubes.Length);
+		Assert.Equal (54, Play.All<Cube> ().Length);
 		Assert.Equal (27, Play.Find ("Target").transform.childCount);
 		Transform container = Play.Find ("Container").transform;
 		Assert.StartsWith ("Cube3Face", container.GetChild (0).name);
