@@ -206,7 +206,7 @@ namespace UnityEngine {
 		static IEnumerable<FieldInfo> SerializedFields (Type type) {
 			for (Type t = type; t != null && t != typeof (Object) && t != typeof (object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined (typeof (SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && Serializable (f.FieldType))
+					if ((f.IsPublic || f.IsDefined (typeof (SerializeField))) && !f.IsDefined (typeof (NonSerializedAttribute)) && !f.IsInitOnly && Serializable (f.FieldType))
 						yield return f;
 		}
 
