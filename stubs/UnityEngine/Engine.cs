@@ -103,7 +103,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public static MethodInfo FindMethod (Type type, string method) {
+		static MethodInfo FindMethod (Type type, string method) {
 			if (messages.TryGetValue ((type, method), out MethodInfo found)) return found;
 			for (Type t = type; t != null && found == null; t = t.BaseType)
 				found = t.GetMethod (method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null)
