@@ -76,13 +76,13 @@ public sealed class Play : IDisposable {
 		host.Tap ("Play");
 		for (int i = 0; i < index / 4; i++) host.Tap (">");
 		host.Wait (0.5f);
-		host.Tap (GlobalDataLevels ()[index].levelName);
+		host.Tap (MenuLevels ()[index].levelName);
 		host.Wait (2.5f);
 		Assert.Equal ("GameScene", Engine.activeScene);
 		return this;
 	}
 
-	static List<TargetStateDataObject> GlobalDataLevels () { return Get<MainMenuController> ().levelList; }
+	static List<TargetStateDataObject> MenuLevels () { return Get<MainMenuController> ().levelList; }
 
 	/// <summary>Turns the tray piece clockwise, then drags it so that its root lands at (x, y).</summary>
 	public void Place (string piece, float x, float y, int turns = 0) {
