@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Build;
@@ -72,13 +73,14 @@ public static class Scenes {
 	}
 
 	/// <summary>The learn-more panel: the trades windows slide in from the left and out to the right.</summary>
-	static LearnMoreController LearnMorePanel (Transform parent, bool controlSSAButtons) {
+	static LearnMoreController LearnMorePanel (Transform parent, bool controlSSAButtons, UnityAction closed = null) {
 		GameObject go = UI ("LearnMorePanel", parent);
 		LearnMoreController panel = Add<LearnMoreController> (go);
 		panel.animator = Add<Animator> (go);
 		panel.controlSSAButtons = controlSSAButtons;
 		Label ("LearnMoreTitle", go.transform, "Careers in the construction trades");
-		Button ("CloseLearnMoreButton", go.transform, "Close", panel.HideLearnMorePanel);
+		Button close = Button ("CloseLearnMoreButton", go.transform, "Close", panel.HideLearnMorePanel);
+		if (closed != null) close.onClick.AddListener (closed);
 		panel.bgFadeTween = Panel ("WindowBackground", go.transform, 0f);
 		(string window, string button, string title, string link)[] windows = {
 			("Carpenter", "Carpenters", "Carpenters frame walls and build the forms for concrete.", "Carpenter"),
@@ -188,7 +190,8 @@ public static class Scenes {
 		menu.levelButtonPrefab = LevelButtonPrefab ();
 		menu.levelButtonGroupPrefab = LevelGroupPrefab ();
 
-		menu.learnMorePanel = LearnMorePanel (ui, true);
+		// Closing it brings the main menu back, as leaving level select does.
+		menu.learnMorePanel = LearnMorePanel (ui, true, menu.BackFromSelect_OnTap);
 
 		TweenAlpha credits = Panel ("CreditsScroll", ui, 0f, 0.5f);
 		Add<ScrollRect> (credits.gameObject);

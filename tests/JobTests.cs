@@ -53,6 +53,10 @@ public class JobTests {
 		Assert.False (menu.levelCarousel.enabled);
 		p.host.Tap ("What's this?");
 		Assert.Equal ("LearnMoreMenuReshow", menu.learnMorePanel.animator.state);
+		Assert.Equal ("MainMenuHide", menu.mainMenuAnimator.state);
+		p.host.Tap ("Close");
+		Assert.Equal ("MainMenuReshow", menu.mainMenuAnimator.state);
+		Assert.Equal ("MenuCameraShow", menu.menuCameraAnimator.state);
 		p.host.Tap ("Credits");
 		p.host.Wait (1f);
 		GameObject credits = Play.Find ("CreditsScroll");
