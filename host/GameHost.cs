@@ -176,7 +176,7 @@ public class GameHost {
 		Frame ();
 	}
 
-	/// <summary>Runs the named object's [ContextMenu(item)] method, or else its public method of that name, as the editor does.</summary>
+	/// <summary>Runs the named object's [ContextMenu(item)] method, as the editor does; else its public method of that name, for Cube's Select, Unselect and Remove, which have no menu item.</summary>
 	public void Menu (string name, string item) {
 		GameObject go = Newest (name);
 		foreach (MonoBehaviour mb in go == null ? new MonoBehaviour[0] : go.GetComponents<MonoBehaviour> ()) {

@@ -412,7 +412,8 @@ public class MusicCoordinator: MonoBehaviour
         musicButtonImage = GameObject.Find("MusicButtonImage").GetComponent<Image>();
 
         // A saved mute is restored by replaying the button press that mutes.
-        if (PlayerPrefs.GetInt("MusicMuted") == 1) {
+        if (PlayerPrefs.GetInt("MusicMuted") == 1)
+        {
             currentButtonState = playlists.Count;
             MusicButton_OnClick();
         }
@@ -428,7 +429,8 @@ public class MusicCoordinator: MonoBehaviour
 		CheckInstance();
         instance.musicButtonImage = GameObject.Find("MusicButtonImage").GetComponent<Image>();
 
-        if (PlayerPrefs.GetInt("MusicMuted") == 1) {
+        if (PlayerPrefs.GetInt("MusicMuted") == 1)
+        {
             instance.currentButtonState = instance.playlists.Count;
             instance.MusicButton_OnClick();
         }

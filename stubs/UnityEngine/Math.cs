@@ -10,7 +10,6 @@ namespace UnityEngine {
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero { get { return new Vector2 (0, 0); } }
 		public static Vector2 one { get { return new Vector2 (1, 1); } }
-		public static Vector2 up { get { return new Vector2 (0, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y); } }
 		public static float Distance (Vector2 a, Vector2 b) { return (a - b).magnitude; }
 		public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2 (a.x + b.x, a.y + b.y); }
@@ -45,17 +44,13 @@ namespace UnityEngine {
 		public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 zero { get { return new Vector3 (0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3 (1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3 (0, 1, 0); } }
 		public static Vector3 forward { get { return new Vector3 (0, 0, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y + z * z); } }
 		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01 (t); return a + (b - a) * t; }
-		public static float Distance (Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 operator + (Vector3 a, Vector3 b) { return new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator - (Vector3 a, Vector3 b) { return new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator - (Vector3 a) { return new Vector3 (-a.x, -a.y, -a.z); }
 		public static Vector3 operator * (Vector3 a, float d) { return new Vector3 (a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator * (float d, Vector3 a) { return a * d; }
 		public static Vector3 operator / (Vector3 a, float d) { return new Vector3 (a.x / d, a.y / d, a.z / d); }
 		public static bool operator == (Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
 		public static bool operator != (Vector3 a, Vector3 b) { return !(a == b); }

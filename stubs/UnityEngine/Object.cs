@@ -48,7 +48,6 @@ namespace UnityEngine {
 
 		public string tag = "Untagged";
 
-		public GameObject () : this ("New Game Object") { }
 		public GameObject (string name, params Type[] types) {
 			this.name = name;
 			Transform t = types.Contains (typeof (RectTransform)) ? new RectTransform () : new Transform ();
@@ -110,10 +109,8 @@ namespace UnityEngine {
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 
 		public T GetComponent<T> () { return go.GetComponent<T> (); }
-		public T[] GetComponents<T> () { return go.GetComponents<T> (); }
 		public T GetComponentInChildren<T> () { return go.GetComponentInChildren<T> (); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return go.GetComponentsInChildren<T> (includeInactive); }
-		public T GetComponentInParent<T> () { return go.GetComponentInParent<T> (); }
 	}
 
 	public class Behaviour : Component {
