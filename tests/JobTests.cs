@@ -29,8 +29,8 @@ public class JobTests {
 		Play.Cleared ("Level01");
 		p.Start ();
 		LevelButton[] buttons = Play.Get<MainMenuController> ().levelButtons.ToArray ();
-		Assert.Equal (9, buttons.Length);
-		Assert.Equal (new[] { 4, 4, 1 }, Play.All<LevelGroup> ().Select (g => g.GetComponentsInChildren<LevelButton> (true).Length));
+		Assert.Equal (14, buttons.Length);
+		Assert.Equal (new[] { 4, 4, 4, 2 }, Play.All<LevelGroup> ().Select (g => g.GetComponentsInChildren<LevelButton> (true).Length));
 		Assert.Equal ("The Post", buttons[0].levelNameLabel.text);
 		Assert.Equal (5, buttons[1].blueprintController.blueprintParent.childCount);
 		Assert.True (buttons[0].clearedToggle.activeSelf);
@@ -76,17 +76,17 @@ public class JobTests {
 		p.Start ();
 		p.host.Tap ("Play");
 		Carousel carousel = Play.Get<Carousel> ();
-		Assert.Equal (3, carousel.pagePips.Count);
+		Assert.Equal (4, carousel.pagePips.Count);
 		bool[] Shown () { return carousel.levelGroups.Select (g => g.blueprintObjects[0].activeSelf).ToArray (); }
-		Assert.Equal (new[] { true, true, false }, Shown ());
+		Assert.Equal (new[] { true, true, false, false }, Shown ());
 		p.host.Swipe (new Vector2 (800, 900), new Vector2 (200, 900));
 		Assert.Equal (1, carousel.activePage);
 		p.host.Tap (">");
 		Assert.Equal (2, carousel.activePage);
-		Assert.Equal (new[] { false, true, true }, Shown ());
+		Assert.Equal (new[] { false, true, true, true }, Shown ());
 		carousel.pagePips[0].GetComponent<Button> ().onClick.Invoke ();
 		Assert.Equal (0, carousel.activePage);
-		Assert.Equal (new[] { true, true, false }, Shown ());
+		Assert.Equal (new[] { true, true, false, false }, Shown ());
 		p.host.Wait (1f);
 		Assert.True (carousel.pagePips[0].transform.GetChild (0).gameObject.activeSelf);
 		Assert.False (carousel.pagePips[2].transform.GetChild (0).gameObject.activeSelf);
@@ -298,13 +298,18 @@ public class JobTests {
 	[Fact]
 	public void J17_BronzeBadgeWhenTheFourteenthLevelIsCleared_WithTheOfflineNoticeWhenLoggedOut () {
 		using Play p = new Play ();
-		Play.Cleared (Enumerable.Range (1, 13).Select (i => "Old" + i).ToArray ());
-		p.Start ().Level (0);
-		p.host.Key (KeyCode.W);
+		Play.Cleared (Enumerable.Range (1, 13).Select (i => "Level" + i.ToString ("00")).ToArray ());
+		p.Start ().Level (13);
+		p.host.Tap ("FlipButton");
+		p.Place ("PMirror", -2, 1, turns: 3);
+		p.host.Tap ("FlipButton");
+		p.Place ("L", 1, 0, turns: 3);
+		p.Place ("P", 1, 2, turns: 1);
+		p.Place ("P", -1, 3);
+		p.host.Wait (1f);
 		Assert.Equal (14, LevelCompleteInfo.CompleteCount);
-		Assert.Contains ("GiveBronzeBadge", EventManagerBase.calls);
-		Assert.Equal (1, SkillArcadeUIManager.instance.offlineBronzeNotices);
-		Assert.DoesNotContain ("SendBadgeEvent", EventManagerBase.calls);
+		Assert.Equal (new[] { "GiveBronzeBadge" }, EventManagerBase.calls);
+		Assert.Contains ("notice: offline bronze badge", p.log);
 	}
 
 	[Fact]

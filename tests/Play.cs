@@ -36,7 +36,6 @@ public sealed class Play : IDisposable {
 		WebComms.signedIn = false;
 		CurrentSkiller.skid = "";
 		EventManagerBase.calls.Clear ();
-		SkillArcadeUIManager.instance.offlineBronzeNotices = 0;
 		LocationService.instance.started = false;
 		AudioSource.played.Clear ();
 		Screen.width = 1080;

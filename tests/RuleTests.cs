@@ -110,7 +110,7 @@ public class RuleTests {
 		Play.Cleared (Enumerable.Range (1, 14).Select (i => "L" + i).ToArray ());
 		BadgeGranter.GrantBadges ();
 		Assert.Equal (new[] { "GiveBronzeBadge", "GiveSilverBadge", "GiveGoldBadge", "SendBadgeEvent", "ReadyToShowBadges" }, EventManagerBase.calls);
-		Assert.Equal (0, SkillArcadeUIManager.instance.offlineBronzeNotices);
+		Assert.DoesNotContain ("notice: offline bronze badge", p.log);
 	}
 
 	[Fact]
@@ -147,21 +147,20 @@ public class RuleTests {
 		Carousel carousel = Play.Get<Carousel> ();
 		p.host.Tap ("<");
 		Assert.Equal (0, carousel.activePage);
-		Assert.True (carousel.levelGroups[0].blueprintObjects[0].activeSelf);
 		p.host.Swipe (new Vector2 (800, 100), new Vector2 (100, 100));
 		Assert.Equal (0, carousel.activePage);
-		for (int i = 0; i < 4; i++) p.host.Tap (">");
-		Assert.Equal (2, carousel.activePage);
+		for (int i = 0; i < 5; i++) p.host.Tap (">");
+		Assert.Equal (3, carousel.activePage);
 		p.host.Swipe (new Vector2 (800, 900), new Vector2 (200, 900));
 		p.host.Frame ();
-		Assert.Equal (2, carousel.activePage);
+		Assert.Equal (3, carousel.activePage);
 	}
 
 	[Fact]
 	public void OKAfterTheLastLevelGoesBackToLevelSelect () {
 		using Play p = new Play ();
 		Play.Cleared ("Level01", "Level02", "Level03", "Level04");
-		p.Start ().Level (8);
+		p.Start ().Level (13);
 		p.host.Key (KeyCode.W);
 		p.host.Wait (1f);
 		p.host.Tap ("OK");

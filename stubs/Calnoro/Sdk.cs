@@ -48,10 +48,9 @@ namespace Calnoro.SkillArcade {
 	public class SkillArcadeUIManager {
 		public static readonly SkillArcadeUIManager instance = new SkillArcadeUIManager ();
 		public bool mainButtonShown;
-		public int offlineBronzeNotices;
 		public void ShowMainButton () { mainButtonShown = true; }
 		public void HideMainButton () { mainButtonShown = false; }
-		public void ShowOfflineBronzeBadge () { offlineBronzeNotices++; }
+		public void ShowOfflineBronzeBadge () { Debug.Log ("notice: offline bronze badge"); }
 	}
 
 	public class DynamicAdManager {
