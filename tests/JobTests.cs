@@ -193,7 +193,7 @@ public class JobTests {
 		p.host.TapAt (0, 0);
 		Assert.False (group);
 		Assert.Empty (Play.Get<BlockField> ().activeBlockGroups);
-		Assert.Null (Play.Get<BlockField> ().fieldGrid[1, 0].transform);
+		Assert.Null (Play.Get<BlockField> ().fieldGrid[2, 0].transform);
 	}
 
 	[Fact]
@@ -375,8 +375,10 @@ public class JobTests {
 		Assert.True (MusicCoordinator.IsMuted ());
 		again.host.Tap ("Home");
 		again.host.Wait (1.5f);
+		again.host.Look ();
 		again.host.Tap ("Music");
 		Assert.False (MusicCoordinator.IsMuted ());
+		Assert.Matches ("sound: (Site Morning|Blueprint Blues)", again.host.Look ());
 		Assert.Equal ("MusicOff", Play.Find ("MusicButtonImage").GetComponent<Image> ().sprite.name);
 	}
 
@@ -439,13 +441,21 @@ public class JobTests {
 		using Play p = new Play ();
 		p.Start ().Level (0);
 		DragDetector detector = Play.Get<DragDetector> ();
-		p.host.Swipe (new Vector2 (100, 1000), new Vector2 (900, 1000));
-		Assert.Equal (0f, detector.dragAmount);
+		OrbitCamera orbit = Play.Get<OrbitCamera> ();
+		// A drag still held: the touch has moved and the end has not come yet.
+		Input.touchList.Add (new Touch { deltaPosition = new Vector2 (800, 0), phase = TouchPhase.Moved });
+		detector.OnBeginDrag (null);
+		detector.OnDrag (null);
+		Assert.False (orbit.dragging);
 		GameController.cameraActive = true;
+		detector.OnBeginDrag (null);
+		detector.OnDrag (null);
+		Assert.True (orbit.dragging);
+		Assert.False (detector.canCut);
+		Input.touchList.Clear ();
 		p.host.Swipe (new Vector2 (100, 1000), new Vector2 (900, 1000));
 		Assert.True (detector.dragAmount >= detector.dragThreshold);
-		Assert.False (detector.canCut);
-		Assert.False (Play.Get<OrbitCamera> ().dragging);
+		Assert.False (orbit.dragging);
 	}
 
 	[Fact]

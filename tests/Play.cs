@@ -42,12 +42,18 @@ public sealed class Play : IDisposable {
 		Screen.height = 1920;
 		Screen.dpi = 320;
 		Debug.output = log.Add;
+		// A second run in one test starts a new engine: what the first one threw fails the test here.
+		Assert.Empty (Engine.errors);
 		host = new GameHost (prefs);
 	}
 
+	/// <summary>Fails the test when a script threw during the run, as Unity's console would show it.</summary>
 	public void Dispose () {
 		Debug.output = Console.WriteLine;
 		File.Delete (prefs);
+		Exception[] errors = Engine.errors.ToArray ();
+		Engine.errors.Clear ();
+		Assert.Empty (errors);
 	}
 
 	/// <summary>Starts at LoadingScreen and waits for the main menu.</summary>

@@ -57,11 +57,19 @@ public class RuleTests {
 		p.host.Wait (0.1f);
 		Assert.Single (Field.activeBlockGroups);
 		Assert.DoesNotContain (Play.All<DragDropItem> (), d => d.name == "L" && d.transform.parent == null);
-		p.Place ("I", 4, 2);
+		// I is held over free cells, which light up, then taken off the grid and dropped.
+		DragDropItem piece = Play.Find ("I").GetComponent<DragDropItem> ();
+		float lift = piece.GetComponent<Collider> ().bounds.size.y;
+		piece.OnBeginDrag (null);
+		piece.OnDrag (Play.Pointer (new Vector3 (-1, 2 - lift)));
+		Assert.Equal ("*", Play.Cell (1, 0));
+		piece.OnDrag (Play.Pointer (new Vector3 (4, 2 - lift)));
+		piece.OnEndDrag (null);
 		p.host.Wait (0.1f);
 		Assert.Single (Field.activeBlockGroups);
 		Assert.DoesNotContain (Play.All<DragDropItem> (), d => d.name == "I" && d.transform.parent == null);
 		Assert.Equal ("+", Play.Cell (1, 0));
+		Assert.Equal (".", Play.Cell (1, 2));
 	}
 
 	[Fact]
@@ -124,19 +132,6 @@ public class RuleTests {
 		Assert.Contains ("BubbleText: Who runs the cranes and excavators on a site?", p.host.Look ());
 		Assert.Equal (1, PlayerPrefs.GetInt ("QuestionIndex"));
 		Assert.False (Play.Get<LearnMoreQuestionsController> ().answerButtonLabels[2].transform.parent.parent.gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void MusicButton_AfterMutingPlaysTheFirstPlaylistAgain () {
-		using Play p = new Play ();
-		p.Start ();
-		for (int i = 0; i < 3; i++) p.host.Tap ("Music");
-		Assert.Equal (1, PlayerPrefs.GetInt ("MusicMuted"));
-		p.host.Look ();
-		p.host.Tap ("Music");
-		Assert.False (MusicCoordinator.IsMuted ());
-		Assert.Equal (0, PlayerPrefs.GetInt ("MusicMuted"));
-		Assert.Matches ("sound: (Site Morning|Blueprint Blues)", p.host.Look ());
 	}
 
 	[Fact]
