@@ -8,8 +8,8 @@ public class AdjustDragThreshold : MonoBehaviour {
 
 	private void Start () {
 		// Integer division steps the scale. At 320 dpi the threshold is 50, at 479 still 50. Below
-		// 160 dpi, or when Screen.dpi reports 0, it becomes 0.
-		dragThreshold = baseThreshold * ((int)Screen.dpi / baseDPI);
+		// 160 dpi, or when Screen.dpi reports 0, the base threshold is kept.
+		dragThreshold = baseThreshold * Mathf.Max (1, (int)Screen.dpi / baseDPI);
 		Debug.LogWarning ("DPI:" + Screen.dpi);
 		EventSystem.current.pixelDragThreshold = dragThreshold;
 	}

@@ -9,10 +9,12 @@ public class AdjustFOVToAspectRatio : MonoBehaviour {
 
 	private void Start () {
 		cam = GetComponent<Camera> ();
-		CanvasHelper.onResolutionChange.AddListener (delegate {
-			Adjust();
-		});
+		CanvasHelper.onResolutionChange.AddListener (Adjust);
 		Adjust ();
+	}
+
+	private void OnDestroy () {
+		CanvasHelper.onResolutionChange.RemoveListener (Adjust);
 	}
 
 	[ContextMenu("Adjust FOV")]

@@ -105,12 +105,11 @@ public class AudioManager : MonoBehaviour
     }
 
     public void PlaySFXClip(AudioClip clip, float _pitch) {
-        // Uses the unpitched source. Its pitch is put back once the clip's length has passed.
-        var savedPitch = sfxAudio.pitch;
+        // Uses the unpitched source. Its pitch is put back to 1 once the clip's length has passed.
         sfxAudio.pitch = _pitch;
         PlaySFXClip(clip);
         Task.DeferredCall(clip.length, delegate {
-            sfxAudio.pitch = savedPitch;
+            sfxAudio.pitch = 1f;
         });
     }    
 

@@ -14,6 +14,7 @@ public class BlockFlipper : MonoBehaviour {
 	/// Start always shows the normal set, whatever mirrored starts as.
 	/// </summary>
 	private void Start () {
+		mirrored = false;
 		for (int i = 0; i < normalBlocks.Count; i++) {
 			normalBlocks [i].SetActive (true);
 		}

@@ -134,7 +134,7 @@ public class BlockGroup : MonoBehaviour
         offsetFromChildrenInWorldSpace = posBefore - posAfter;
         // The parent moves back by the child's shift, keeping children and parent in the same
         // relative layout.
-        transform.position -= new Vector3(offsetFromChildrenInWorldSpace.x, offsetFromChildrenInWorldSpace.y, transform.position.z);
+        transform.position -= new Vector3(offsetFromChildrenInWorldSpace.x, offsetFromChildrenInWorldSpace.y, 0);
 
         for (int i = 0; i < childBlocks.Length; i++)
         {

@@ -44,6 +44,7 @@ public class BlueprintController : MonoBehaviour
                         RectTransform trans = plan.GetComponent<RectTransform>();
                         trans.anchorMin = new Vector2(portion.x * x, portion.y * y);
                         trans.anchorMax = new Vector2(portion.x * (x + 1), portion.y * (y + 1));
+                        planSquares[x, y] = plan;
                     }
                     continue;
                 }
@@ -54,9 +55,9 @@ public class BlueprintController : MonoBehaviour
                 GameObject verticalNeighbor = null;
 
                 // If we do have a vertical neighbor
-                if (y < height-1)
+                if (y < height-1 && targetGrid[y + 1 + x * height])
                 {
-                    // The top row has no neighbour above, so it always starts a new square.
+                    // The top row, or a cell under an empty one, always starts a new square.
                     verticalNeighbor = planSquares[x, y + 1];
                 }
                 // If no existing square or we're allowing seams between larger rectangles, generate new ones

@@ -264,6 +264,12 @@ public class Carousel : MonoBehaviour
 				OnSwipeComplete();
 				lerpTimer = 0f;
 			}
+			else
+			{
+				// A short drag eases back to the active page from where it was released.
+				lastScreenPosition = screenPosition;
+				lerpTimer = 0f;
+			}
 			childrenDisabled = false;
 			dragAmount = 0f;
 			dragSpeedOffset = 0f;

@@ -45,7 +45,7 @@ public class DragDetector : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
         x += Input.touches[0].deltaPosition.x * (5.0f / Screen.width);
         y -= Input.touches[0].deltaPosition.y * (5f * aspectRatio / Screen.height);
 #endif
-        dragAmount = Mathf.Abs(x + y);
+        dragAmount = Mathf.Abs(x) + Mathf.Abs(y);
         if (dragAmount >= dragThreshold)
         {
             orbitCamera.dragging = true;

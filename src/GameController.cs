@@ -62,9 +62,9 @@ public class GameController : MonoBehaviour {
 
     void Awake () {
         if (instance != null) {
-            // Destroy(this) removes only the component, and instance is still overwritten by the
-            // newer one on the next line.
+            // Destroy(this) removes only the component; the earlier controller stays the instance.
             Destroy(this);
+            return;
         }
         instance = this;
 

@@ -87,7 +87,7 @@ public class MusicCoordinator: MonoBehaviour
 		{
 			// A non-looping playlist stops offering songs once songsPlayed reaches the song count.
 			// With 3 songs, CurrentSong and then two NextSong calls exhaust it, and getNext moves
-			// to a random playlist. songsPlayed is never reset.
+			// to a random playlist. CurrentSong starts it again when it is chosen once more.
 			get { return (loop || keyExclusive || songsPlayed < songs.Count); }
 		}
 
@@ -110,12 +110,12 @@ public class MusicCoordinator: MonoBehaviour
 			if (songs == null || songs.Count == 0)
 				return null;
 
-			// If no songs have been played, use the first song
-			if (songsPlayed == 0)
+			// If no songs have been played, or all of them have, use the first song
+			if (songsPlayed == 0 || !canPlayMore)
 			{
 				// The first call counts song 0 as played and shuffles when not in order; later
 				// calls return the same song without advancing.
-				songsPlayed++;
+				songsPlayed = 1;
 
 				if (!playInOrder)
 				{
@@ -488,8 +488,9 @@ public class MusicCoordinator: MonoBehaviour
 	public static void Pause()
 	{
 		CheckInstance();
-		// isPlaying is left unchanged, so IsPlaying stays true while paused.
+		// The switch timer waits while the music is paused or stopped.
 		instance.source.Pause();
+		instance.isPlaying = false;
 	}
 
 	/// <summary>
@@ -669,7 +670,14 @@ public class MusicCoordinator: MonoBehaviour
 		CheckInstance();
 		// Dividing by masterVolume turns the source volume back into the 0-1 song scale, because
 		// fadeVolume multiplies by it again; volume 0.4 at master 0.5 starts the fade from 0.8.
-		FadeVolume(instance.GetComponent<AudioSource>().volume / instance.masterVolume, to, instance.defaultFadeInDuration);
+		if (instance.masterVolume == 0f)
+		{
+			instance.GetComponent<AudioSource>().volume = 0f;
+		}
+		else
+		{
+			FadeVolume(instance.GetComponent<AudioSource>().volume / instance.masterVolume, to, instance.defaultFadeInDuration);
+		}
 	}
 
 
@@ -823,29 +831,27 @@ public class MusicCoordinator: MonoBehaviour
 		if (s.FadeOut)
 		{
 			// The fade starts FadeOutDuration plus half a second before the clip ends, so a 180 s
-			// clip with a 2 s fade waits 177.5 s of scaled time. getNext then runs at once, so the
-			// next song is set up when the fade begins.
+			// clip with a 2 s fade waits 177.5 s of playback, and ends half a second before the clip.
 			float timeToWait = s.Clip.length - s.FadeOutDuration - 0.5f;
 
 			while (timeElapsed < timeToWait)
 			{
-				timeElapsed += Time.deltaTime;
+				if (instance.isPlaying)
+					timeElapsed += Time.unscaledDeltaTime * instance.source.pitch;
 				yield return null;
 			}
 
-			FadeOut(s.FadeOutTo, s.FadeOutDuration);
+			FadeVolume(s.Volume, s.FadeOutTo, s.FadeOutDuration);
 		}
-		// Otherwise, wait until the current song is finished playing,
+		// Then wait until the current song is finished playing,
 		// then get the next song
-		else
+		while (timeElapsed < s.Clip.length)
 		{
-			while (timeElapsed < s.Clip.length)
-			{
-				// Unscaled time multiplied by pitch tracks the playback position, so a pitch of 2
-				// ends a clip in half its length.
+			// Unscaled time multiplied by pitch tracks the playback position, so a pitch of 2
+			// ends a clip in half its length. Paused or stopped music holds the timer.
+			if (instance.isPlaying)
 				timeElapsed += Time.unscaledDeltaTime * instance.source.pitch;
-				yield return null;
-			}
+			yield return null;
 		}
 
 		getNext();

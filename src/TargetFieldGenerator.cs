@@ -28,13 +28,13 @@ public class TargetFieldGenerator : MonoBehaviour
         {
             DestroyImmediate(fieldVisualizationObject);
         }
-        // Clearing walks the current width and height, so they must not exceed the size of the
-        // previous build.
+        // Clearing walks the size of the previous build, which the width and height may no longer
+        // match.
         if (dropAreaVisualizationObjects != null)
         {
-            for (int x = 0; x < width; x++)
+            for (int x = 0; x < dropAreaVisualizationObjects.GetLength(0); x++)
             {
-                for (int y = 0; y < height; y++)
+                for (int y = 0; y < dropAreaVisualizationObjects.GetLength(1); y++)
                 {
                     if (dropAreaVisualizationObjects[x, y] != null)
                     {
@@ -77,10 +77,10 @@ public class TargetFieldGenerator : MonoBehaviour
             return;
         }
 
-        // draw field grid if we have one
-        for (int x = 0; x < width; x++)
+        // draw field grid if we have one, at the size it was built
+        for (int x = 0; x < fieldGrid.GetLength(0); x++)
         {
-            for (int y = 0; y < height; y++)
+            for (int y = 0; y < fieldGrid.GetLength(1); y++)
             {
                 // Only cells whose fieldGrid entry holds a transform get a sphere.
                 if (fieldGrid[x, y] != null)

@@ -4,7 +4,7 @@ public class UnitySafeAreaTest : MonoBehaviour
 {
     public Canvas refCanvas;
     private RectTransform rectTrans;
-    public float aspectRatioCutoff;
+    public float aspectRatioCutoff = 0.47f;
 
     [ContextMenu("Adjust Safe Area")]
     public void AdjustSafeArea()
@@ -19,9 +19,9 @@ public class UnitySafeAreaTest : MonoBehaviour
         // gives about 0.46.
         float aspRatio = CanvasHelper.GetMainGameViewSize().x / CanvasHelper.GetMainGameViewSize().y;
         
-        // At 0.47 or below, the anchors inset the rect from the bottom and top edges. Otherwise it
-        // fills its parent.
-        if (aspRatio <= 0.47f)
+        // At the cutoff (0.47 unless set) or below, the anchors inset the rect from the bottom and
+        // top edges. Otherwise it fills its parent.
+        if (aspRatio <= aspectRatioCutoff)
         {
             // Adjust the RectTransform to make it safe if needed.
             Vector2 safeMin = new Vector2(0, 0.0379f);

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using Calnoro.Net;
 using Calnoro.SkillArcade;
@@ -90,6 +91,11 @@ public class JobTests {
 		p.host.Wait (1f);
 		Assert.True (carousel.pagePips[0].transform.GetChild (0).gameObject.activeSelf);
 		Assert.False (carousel.pagePips[2].transform.GetChild (0).gameObject.activeSelf);
+		// A short drag springs back to the page.
+		p.host.Swipe (new Vector2 (600, 900), new Vector2 (560, 900));
+		p.host.Wait (1f);
+		Assert.Equal (0, carousel.activePage);
+		Assert.Equal (0f, carousel.carouselItems[0].anchoredPosition.x, 1);
 	}
 
 	[Fact]
@@ -118,8 +124,15 @@ public class JobTests {
 		Assert.Equal ("+", Play.Cell (1, 0));
 		Assert.Equal (".", Play.Cell (0, 0));
 		Assert.Equal (".", Play.Cell (1, 1));
-		Assert.Equal (5, field.blueprintController.planSquares.Cast<GameObject> ().Count (s => s != null));
+		Assert.Equal (5, field.blueprintController.planSquares.Cast<GameObject> ().Count (s => s.name.StartsWith ("PlanSquareFilled")));
 		Assert.Contains ("HintText: Drag a piece from the tray onto the blueprint cells.", p.host.Look ());
+		// A blueprint drawn again keeps no old squares; a second controller leaves the first in charge.
+		field.blueprintController.GenerateBlueprint (field.targetState, field.width, field.height);
+		p.host.Frame ();
+		Assert.Equal (20, field.blueprintController.blueprintParent.childCount);
+		GameController game = GameController.instance;
+		new GameObject ("SecondController").AddComponent<GameController> ();
+		Assert.Same (game, GameController.instance);
 	}
 
 	[Fact]
@@ -340,6 +353,10 @@ public class JobTests {
 		p.Start ();
 		p.host.Tap ("Play");
 		Assert.Contains ("sound: click (volume 1, pitch 1)", p.host.Look ());
+		// Two pitched sounds at once: the clicks after them are at pitch 1 again.
+		AudioManager.instance.PlaySFXClip (AudioManager.instance.rotateSound, 1.5f);
+		AudioManager.instance.PlaySFXClip (AudioManager.instance.rotateSound, 0.8f);
+		p.host.Wait (0.5f);
 		p.host.Tap ("Sound");
 		Assert.True (AudioManager.instance.muteSFX);
 		Assert.Equal ("SoundOn", Play.Find ("SFXButtonImage").GetComponent<Image> ().sprite.name);
@@ -380,6 +397,32 @@ public class JobTests {
 		Assert.False (MusicCoordinator.IsMuted ());
 		Assert.Matches ("sound: (Site Morning|Blueprint Blues)", again.host.Look ());
 		Assert.Equal ("MusicOff", Play.Find ("MusicButtonImage").GetComponent<Image> ().sprite.name);
+		again.host.Quit ();
+
+		// Songs that fade out; the menu playlist does not loop, and the others stay out of the random pick.
+		using Play m = new Play ();
+		m.Start ();
+		foreach (object list in (IList)Play.Field (MusicCoordinator.instance, "playlists")) {
+			Play.SetField (list, "loop", false);
+			Play.SetField (list, "keyExclusive", (string)Play.Field (list, "key") != "Menu");
+			foreach (object song in (IList)Play.Field (list, "songs")) Play.SetField (song, "fadeOut", true);
+		}
+		m.host.Wait (90f);
+		Assert.Contains ("sound: Blueprint Blues", m.host.Look ());
+		MusicCoordinator.Pause ();
+		Assert.False (MusicCoordinator.IsPlaying);
+		m.host.Wait (100f);
+		Assert.DoesNotContain ("sound:", m.host.Look ());
+		MusicCoordinator.Play ();
+		Assert.Contains ("sound: Blueprint Blues", m.host.Look ());
+		m.host.Wait (89.2f);
+		Assert.Equal (0f, MusicCoordinator.instance.GetComponent<AudioSource> ().volume);
+		MusicCoordinator.Stop ();
+		m.host.Wait (100f);
+		Assert.DoesNotContain ("sound:", m.host.Look ());
+		MusicCoordinator.Play ();
+		m.host.Wait (1f);
+		Assert.Contains ("sound: Site Morning", m.host.Look ());
 	}
 
 	[Fact]
@@ -398,6 +441,10 @@ public class JobTests {
 		Assert.True (Play.Find ("TrayScaler").transform.localScale.x < 1f);
 		p.host.Menu ("SafeArea", "Reset Safe Area");
 		Assert.Equal (Vector2.zero, safe.anchorMin);
+		p.host.SetScreen (1080, 2340, 0);
+		p.host.Tap ("Restart");
+		p.host.Wait (0.1f);
+		Assert.Equal (25, EventSystem.current.pixelDragThreshold);
 	}
 
 	[Fact]
@@ -426,6 +473,12 @@ public class JobTests {
 		Assert.Equal (13, container.GetChild (13).GetComponent<Cube> ().myIndex);
 		p.host.Menu ("TargetFieldGenerator", "Create Full Field");
 		Assert.Equal (4, Play.Find ("FieldVisObject").transform.childCount);
+		// Wider than the last build: the gizmos still draw, and the field is built again at the new width.
+		TargetFieldGenerator target = Play.Get<TargetFieldGenerator> ();
+		target.width = 6;
+		Engine.Send (target, "OnDrawGizmos");
+		p.host.Menu ("TargetFieldGenerator", "Create Full Field");
+		Assert.Equal (6, Play.Find ("FieldVisObject").transform.childCount);
 		p.host.Frame ();
 		Cube cube = container.GetChild (13).GetComponent<Cube> ();
 		Assert.False (cube.selectRen.enabled);
@@ -452,6 +505,12 @@ public class JobTests {
 		detector.OnDrag (null);
 		Assert.True (orbit.dragging);
 		Assert.False (detector.canCut);
+		// Up and to the right: the two directions add up.
+		detector.OnEndDrag (null);
+		Input.touchList[0] = new Touch { deltaPosition = new Vector2 (400, 400), phase = TouchPhase.Moved };
+		detector.OnBeginDrag (null);
+		detector.OnDrag (null);
+		Assert.True (orbit.dragging);
 		Input.touchList.Clear ();
 		p.host.Swipe (new Vector2 (100, 1000), new Vector2 (900, 1000));
 		Assert.True (detector.dragAmount >= detector.dragThreshold);

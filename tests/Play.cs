@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Calnoro.Net;
 using Calnoro.SkillArcade;
 using UnityEngine;
@@ -97,6 +98,10 @@ public sealed class Play : IDisposable {
 
 	/// <summary>Cell (i, j) of the field's grid: its drawn object's material name.</summary>
 	public static string Cell (int i, int j) { return Get<BlockField> ().dropAreaVisualizationObjects[i, j].GetComponent<Renderer> ().sharedMaterial.name; }
+
+	/// <summary>A private serialized field, as the inspector reads and sets it.</summary>
+	public static object Field (object o, string name) { return o.GetType ().GetField (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (o); }
+	public static void SetField (object o, string name, object value) { o.GetType ().GetField (name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue (o, value); }
 
 	public static PointerEventData Pointer (Vector3 world) {
 		return new PointerEventData (EventSystem.current) { position = Camera.main.WorldToScreenPoint (world) };

@@ -149,6 +149,7 @@ namespace UnityEngine {
 
 		static void DestroyNow (Object o) {
 			if (o is Component c) {
+				if (c is MonoBehaviour mb && mb.awoken && !c.destroyed) Send (mb, "OnDestroy");
 				c.destroyed = true;
 				c.go.components.Remove (c);
 				return;
@@ -157,7 +158,10 @@ namespace UnityEngine {
 			if (go.transform.parent != null) go.transform.parent.children.Remove (go.transform);
 			foreach (Transform t in go.transform.SelfAndDescendants ().ToArray ()) {
 				t.gameObject.destroyed = true;
-				foreach (Component comp in t.gameObject.components) comp.destroyed = true;
+				foreach (Component comp in t.gameObject.components) {
+					if (comp is MonoBehaviour mb && mb.awoken && !comp.destroyed) Send (mb, "OnDestroy");
+					comp.destroyed = true;
+				}
 				objects.Remove (t.gameObject);
 			}
 		}

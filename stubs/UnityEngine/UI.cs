@@ -13,6 +13,7 @@ namespace UnityEngine.Events {
 	public class UnityEvent {
 		readonly List<UnityAction> calls = new List<UnityAction> ();
 		public void AddListener (UnityAction call) { calls.Add (call); }
+		public void RemoveListener (UnityAction call) { calls.Remove (call); }
 		public void Invoke () { foreach (UnityAction call in calls.ToArray ()) call (); }
 
 		/// <summary>A copy whose listeners point at remapped targets, as Instantiate does.</summary>
