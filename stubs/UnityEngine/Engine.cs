@@ -149,8 +149,7 @@ namespace UnityEngine {
 
 		static void DestroyNow (Object o) {
 			if (o is Component c) {
-				if (c is MonoBehaviour mb && mb.awoken && !c.destroyed) Send (mb, "OnDestroy");
-				c.destroyed = true;
+				DestroyComponent (c);
 				c.go.components.Remove (c);
 				return;
 			}
@@ -158,12 +157,15 @@ namespace UnityEngine {
 			if (go.transform.parent != null) go.transform.parent.children.Remove (go.transform);
 			foreach (Transform t in go.transform.SelfAndDescendants ().ToArray ()) {
 				t.gameObject.destroyed = true;
-				foreach (Component comp in t.gameObject.components) {
-					if (comp is MonoBehaviour mb && mb.awoken && !comp.destroyed) Send (mb, "OnDestroy");
-					comp.destroyed = true;
-				}
+				foreach (Component comp in t.gameObject.components) DestroyComponent (comp);
 				objects.Remove (t.gameObject);
 			}
+		}
+
+		/// <summary>An awoken behaviour hears OnDestroy once, before it is marked destroyed.</summary>
+		static void DestroyComponent (Component c) {
+			if (c is MonoBehaviour mb && mb.awoken && !c.destroyed) Send (mb, "OnDestroy");
+			c.destroyed = true;
 		}
 
 		// ---------- Instantiate: Unity's copy of serialized state ----------
