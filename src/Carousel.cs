@@ -38,7 +38,7 @@ public class Carousel : MonoBehaviour
 	private int targetPage;
 
 	// Minimum drag amount to trigger a page switch
-	public int swipeThrustHold;
+	public int swipeThreshold;
 
 	// Can Swipe
 	private bool canSwipe;
@@ -77,7 +77,7 @@ public class Carousel : MonoBehaviour
 		interactionActive = true;
 
 		// Screen area for a swipe to trigger
-		swipeThrustHold = Mathf.FloorToInt(Screen.width * 0.2f);
+		swipeThreshold = Mathf.FloorToInt(Screen.width * 0.2f);
 
 		// Only touch 0 is read, so extra fingers are switched off to keep that touch the one being
 		// tracked.
@@ -108,12 +108,11 @@ public class Carousel : MonoBehaviour
 			if (i % pagesPerPip == 0)
 			{
 				pagePips.Add(Instantiate(pagePipBGPrefab, pagePipsLine));
-				int i1 = i;
 				// The listener runs later, so it captures this fixed index rather than reading
 				// pagePips.Count at tap time.
 				int pipRef = pagePips.Count - 1;
 				pagePips[pipRef].GetComponent<Button>().onClick.AddListener(() => Pip_OnTap(pagePips[pipRef]));
-				pagePips[pipRef].GetComponent<PagePip>().page = i1;
+				pagePips[pipRef].GetComponent<PagePip>().page = i;
 			}
 
 		}
@@ -138,7 +137,7 @@ public class Carousel : MonoBehaviour
 	{
 		// Taps are ignored while the current drag has reached the swipe threshold, so a long drag
 		// that ends on a button does not also trigger it.
-		if (Mathf.Abs(dragAmount) >= swipeThrustHold)
+		if (Mathf.Abs(dragAmount) >= swipeThreshold)
 			return;
 
 		int pipIndex = sender.GetComponent<PagePip>().page;
@@ -152,7 +151,7 @@ public class Carousel : MonoBehaviour
 	/// </summary>
 	public void LeftButton_OnTap()
 	{
-		if (Mathf.Abs(dragAmount) >= swipeThrustHold)
+		if (Mathf.Abs(dragAmount) >= swipeThreshold)
 			return;
 
 		// activePage may leave the valid range here; Update clamps it and UpdateActivePage ignores
@@ -167,7 +166,7 @@ public class Carousel : MonoBehaviour
 	/// </summary>
 	public void RightButton_OnTap()
 	{
-		if (Mathf.Abs(dragAmount) >= swipeThrustHold)
+		if (Mathf.Abs(dragAmount) >= swipeThreshold)
 			return;
 
 		activePage++;
@@ -255,7 +254,7 @@ public class Carousel : MonoBehaviour
 		{
 
 			// Full swipe
-			if (Mathf.Abs(dragAmount + dragSpeedOffset) >= swipeThrustHold && canSwipe)
+			if (Mathf.Abs(dragAmount + dragSpeedOffset) >= swipeThreshold && canSwipe)
 			{
 				canSwipe = false;
 				// Keeping the released position makes the eased move start where the finger left
@@ -280,7 +279,7 @@ public class Carousel : MonoBehaviour
 		// While the drag is still held past the threshold, the neighbouring page is previewed:
 		// scaling, pips and blueprints follow targetPage, and activePage only changes on release.
 		// A leftward, negative drag previews the next page.
-		if (Mathf.Abs(dragAmount) > swipeThrustHold && canSwipe)
+		if (Mathf.Abs(dragAmount) > swipeThreshold && canSwipe)
 		{
 			if (dragAmount < 0)
 			{
