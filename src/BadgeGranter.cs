@@ -14,7 +14,7 @@ public class BadgeGranter {
 
 		int completedLevelCount = LevelCompleteInfo.CompleteCount;
 		// Met once the saved answer count reaches questionsCount, 13.
-		bool twentyQuestions = PlayerPrefs.GetInt (CurrentSkiller.GetSkid () + "questionsAnswered") >= questionsCount;
+		bool answeredEnoughQuestions = PlayerPrefs.GetInt (CurrentSkiller.GetSkid () + "questionsAnswered") >= questionsCount;
 		bool exploredAllLinks = VisitedAllLinks ();
 		bool earnedBadge = false;
 
@@ -34,7 +34,7 @@ public class BadgeGranter {
 		}
 
 		//If you are logged in and answered enough questions, give you a silver badge
-		if (WebComms.LoggedIn () && twentyQuestions) {
+		if (WebComms.LoggedIn () && answeredEnoughQuestions) {
 			EventManagerBase.GiveSilverBadge ();
 			earnedBadge = true;
 		}
