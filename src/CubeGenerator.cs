@@ -212,10 +212,8 @@ public class CubeGenerator : MonoBehaviour
                     cube.GetComponent<Cube>().x = i;
                     cube.GetComponent<Cube>().y = j;
                     cube.GetComponent<Cube>().z = k;
-                    int trackX = blankSize;
-                    int trackY = blankSize;
                     // Flattened index x-fastest: i + n*(j + n*k), e.g. n=3, (1,2,0) gives 7.
-                    cube.GetComponent<Cube>().myIndex = i + trackX * (j + trackY * k);
+                    cube.GetComponent<Cube>().myIndex = i + blankSize * (j + blankSize * k);
                     // The target cube carries the same coordinates and index, pairing it with its
                     // blank cube.
                     GameObject targetCube = Instantiate(targetCubePrefab, target.transform);
@@ -224,7 +222,7 @@ public class CubeGenerator : MonoBehaviour
                     targetCube.GetComponent<Cube>().x = i;
                     targetCube.GetComponent<Cube>().y = j;
                     targetCube.GetComponent<Cube>().z = k;
-                    targetCube.GetComponent<Cube>().myIndex = i + trackX * (j + trackY * k);
+                    targetCube.GetComponent<Cube>().myIndex = i + blankSize * (j + blankSize * k);
                 }
             }
         }
