@@ -50,7 +50,7 @@ public class AudioManager : MonoBehaviour
         if (sfxAudio == null)
             sfxAudio = gameObject.AddComponent<AudioSource>();
         if (sfxAudioPitchable == null)
-            sfxAudioPitchable = gameObject.AddComponent<AudioSource>() as AudioSource;
+            sfxAudioPitchable = gameObject.AddComponent<AudioSource>();
 
         sfxAudio.playOnAwake = false;
         sfxAudioPitchable.playOnAwake = false;

@@ -60,7 +60,7 @@ public class DragDropItem : MonoBehaviour, IPointerDownHandler, IPointerClickHan
 		// toggling
 		if (leaveCloneBehind) {
 			originalParent = transform.parent;
-			GameObject clone = (GameObject)Instantiate( this.gameObject, transform.position, transform.rotation );
+			GameObject clone = Instantiate( this.gameObject, transform.position, transform.rotation );
 			clone.name = this.gameObject.name;
 			clone.transform.parent = originalParent;
 			clone.transform.localScale = Vector3.one;
