@@ -325,9 +325,8 @@ public class BlockGroup : MonoBehaviour
     {
         foreach (Vector2Int pos in childGridPositions)
         {
-            Vector2 convertedPos = pos;
             // A tolerance of 0.1 lets float points match integer cells.
-            if (Vector2.Distance(convertedPos, point) <= 0.1)
+            if (Vector2.Distance(pos, point) <= 0.1)
             {
                 return true;
             }
