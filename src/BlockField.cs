@@ -406,15 +406,15 @@ public class BlockField : MonoBehaviour {
 				// A positive result is taken as the group having moved.
 				if (result > 0f) {
 					// only matters if nothing above it supports it
-					bool status = false;
+					bool supported = false;
 					// After its step the group may now rest on a grounded group. Only a group that
 					// still doesn't forces another pass.
 					foreach (BlockGroup supporter in supporting) {
 						if (BlockSupportsOther(supporter, group)) {
-							status = true;
+							supported = true;
 						}
 					}
-					if (!status) {
+					if (!supported) {
 						fallOccured = true;
                     }
                 }
