@@ -182,7 +182,7 @@ public class BlockField : MonoBehaviour {
 					} else {
 						Gizmos.color = Color.blue;
 					}
-					Gizmos.DrawWireCube (fieldPositions[i,j], new Vector3 (1f, 1f, 1f));
+					Gizmos.DrawWireCube (fieldPositions[i,j], Vector3.one);
 				}
 			}
 		}

@@ -169,7 +169,7 @@ public class BlockGroup : MonoBehaviour
         }
         // Needs at least one child tagged BuiltVisObject with a Renderer, or this throws.
         originalHighlightColor = builtVisuals[0].GetComponent<Renderer>().material.color;
-        selectedColor = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+        selectedColor = Color.white;
         // A new piece starts showing its blueprint visuals until it finishes falling.
         SetVisualsState(false);
     }

@@ -401,7 +401,7 @@ public class Carousel : MonoBehaviour
 			return Input.GetTouch(0).position;
 		// No touch yields (0,0), but the press and drag checks also require a touch, so this value
 		// never starts or moves a drag.
-		return new Vector2(0,0);
+		return Vector2.zero;
 	}
 
 	/// <summary>

@@ -207,7 +207,7 @@ public class CubeGenerator : MonoBehaviour
 
                     GameObject cube = Instantiate(cubeToSpawn, container.transform);
                     cube.transform.localPosition = new Vector3(i - localPosOffset, j - localPosOffset, k - localPosOffset);
-                    cube.transform.localScale = new Vector3(1, 1, 1);
+                    cube.transform.localScale = Vector3.one;
                     cube.transform.localRotation = Quaternion.Euler(spawnRotation);
                     cube.GetComponent<Cube>().x = i;
                     cube.GetComponent<Cube>().y = j;
@@ -218,7 +218,7 @@ public class CubeGenerator : MonoBehaviour
                     // blank cube.
                     GameObject targetCube = Instantiate(targetCubePrefab, target.transform);
                     targetCube.transform.localPosition = new Vector3(i - localPosOffset, j - localPosOffset, k - localPosOffset);
-                    targetCube.transform.localScale = new Vector3(1, 1, 1);
+                    targetCube.transform.localScale = Vector3.one;
                     targetCube.GetComponent<Cube>().x = i;
                     targetCube.GetComponent<Cube>().y = j;
                     targetCube.GetComponent<Cube>().z = k;

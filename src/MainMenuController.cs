@@ -91,7 +91,7 @@ public class MainMenuController : MonoBehaviour
 
             levelGroups[i].transform.SetParent(levelScrollContent);
             levelGroups[i].transform.localPosition = Vector3.zero;
-            levelGroups[i].transform.localScale = new Vector3(1, 1, 1);
+            levelGroups[i].transform.localScale = Vector3.one;
             levelGroups[i].transform.localRotation = Quaternion.identity;
             levelGroups[i].GetComponent<LevelGroup>().blueprintObjects = new List<GameObject>();
 
